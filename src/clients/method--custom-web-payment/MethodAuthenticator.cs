@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Clients.General.Extensions;
-using Clients.General.Models;
 using Clients.Method.Handlers;
 using Clients.Method.Models;
 using RestSharp.Authenticators;

@@ -1,6 +1,5 @@
 using System;
 using Clients.General.Extensions;
-using Clients.General.Models;
 using Clients.Method.Base;
 using Clients.Method.Handlers;
 using Clients.Method.Models;
