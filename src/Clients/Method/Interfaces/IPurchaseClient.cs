@@ -4,11 +4,11 @@ namespace Clients.Method.Interfaces;
 
 public interface IPurchaseClient
 {
-    RestResponse Purchase(int registerid);
+    RestResponse Purchase(int registerId);
 
     RestResponse<Models.Order?> Register(int amount, string description);
 
-    RestResponse<Models.Order?> GetOrder(int registerid);
+    RestResponse<Models.Order?> GetOrder(int registerId);
 
     /// <summary>
     /// Отмена оплаты
