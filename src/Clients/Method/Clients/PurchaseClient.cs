@@ -77,7 +77,7 @@ public class PurchaseClient : BaseMethodClient, Interfaces.IPurchaseClient
     {
         try
         {
-            long sector = Configuration.Sector;
+            var sector = Configuration.Sector;
             var currency = Configuration.Currency;
             var lifePeriod = Configuration.LifePeriod;
             var secretKey = Configuration.Key;
